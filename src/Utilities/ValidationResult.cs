@@ -1,0 +1,14 @@
+using Ixvelor.Migrate7.InjectionMapper.Model;
+namespace Ixvelor.Migrate7.InjectionMapper.Utilities
+{
+    /// <summary>
+    /// ComputerMapping accepts both Valid and ValidWithUnicode as target names.
+    /// </summary>
+    public enum ValidationResult
+    {
+        Valid,
+        ValidWithUnicode,
+        TooLong,
+        InvalidCharacters
+    }
+}
