@@ -10,6 +10,8 @@ namespace Ixvelor.Migrate7.InjectionMapper.Commands
     {
         static RoutedUICommand _browsePersonalityStore = new RoutedUICommand( Resources.ProjectCommands_Browse, "BrowsePersonalityStore", typeof( ProjectCommands ) );
         public static RoutedUICommand BrowsePersonalityStore { get { return _browsePersonalityStore; } }
+        static RoutedUICommand _importPersonalityFiles = new RoutedUICommand( Resources.ProjectCommands_ImportPersonalityFiles, "ImportPersonalityFiles", typeof( ProjectCommands ) );
+        public static RoutedUICommand ImportPersonalityFiles { get { return _importPersonalityFiles; } }
         static RoutedUICommand _importCsv = new RoutedUICommand( Resources.ProjectCommands_ImportCsv, "Import", typeof( ProjectCommands ) );
         public static RoutedUICommand ImportCsv { get { return _importCsv; } }
         static RoutedUICommand _about = new RoutedUICommand(Resources.ProjectCommands_About, "Import", typeof(ProjectCommands));

@@ -138,7 +138,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Successfully imported {0} personality{1} from &quot;{2}&quot;..
+        ///   Looks up a localized string similar to Successfully imported {0} personality from &quot;{1}&quot;..
         /// </summary>
         internal static string ImportResult_AllImported {
             get {
@@ -156,7 +156,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Successfully imported {0} personalit{1}y files from &quot;{2}&quot;. {3} file{4} from the import file failed to import..
+        ///   Looks up a localized string similar to Successfully imported {0} personality files from &quot;{2}&quot;. {1} file from the import file failed to import..
         /// </summary>
         internal static string ImportResult_SomeImported {
             get {
@@ -375,7 +375,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to An error occurred while validating the file &quot;{0}&quot; against its schema. For more information, please see the detailed message below. {1}{1}If you believe this is in error, please contact Support for assistance..
+        ///   Looks up a localized string similar to An error occurred while validating the file &quot;{0}&quot; against its schema at line {1}, position {2}. For more information, please see the detailed message below. If you believe this is in error, please contact Support for assistance..
         /// </summary>
         internal static string SchemaErrorViewModel_Message {
             get {
@@ -384,7 +384,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to An error occurred while reading the file &quot;{0}&quot;. For more information, please see the detailed message below. {1}{1}If you believe this is in error, please contact Support for assistance..
+        ///   Looks up a localized string similar to An error occurred while reading the file &quot;{0}&quot; at line {1}, position {2}. For more information, please see the detailed message below. If you believe this is in error, please contact Support for assistance..
         /// </summary>
         internal static string XmlErrorViewModel_Message {
             get {

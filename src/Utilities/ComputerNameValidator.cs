@@ -28,7 +28,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.Utilities
         /// </summary>
         /// <param name="name">computer name to verify</param>
         /// <returns><see cref="ValidationResult"/> based on the result</returns>
-        public static ValidationResult IsValidComputerName(string name)
+        public static ValidationResult IsValidComputerName(this string name)
         {
             var result = ValidationResult.Valid;
 

@@ -16,9 +16,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.ViewModel
         /// <param name="ex">The caught exception.</param>
         public GenericFileSaveErrorViewModel(string filePath, Exception ex)
         {
-            // Save errors reuse the mapping-file open title resource. Only the message resource
-            // differs from the open error.
-            this.ErrorTitle = Ixvelor.Migrate7.InjectionMapper.Properties.Resources.MappingFileOpenErrorTitle;
+            this.ErrorTitle = Ixvelor.Migrate7.InjectionMapper.Properties.Resources.MappingFileSaveErrorTitle;
             this.FilePath = filePath;
             this.ErrorDetails = ex.Message;
             this.ErrorMessage = string.Format(CultureInfo.CurrentUICulture, Ixvelor.Migrate7.InjectionMapper.Properties.Resources.GenericFileSaveErrorViewModel_Message, Path.GetFileName(this.FilePath));
