@@ -9,6 +9,12 @@ namespace Ixvelor.Migrate7.InjectionMapper.Tests
 {
     public class ProjectTests
     {
+        static Project ProjectWithOneMapping(TestStore store)
+        {
+            store.WriteSed("store/a.sed", "PC1");
+            return new Project { PersonalityRoot = store.PathOf("store") };
+        }
+
         [Fact]
         public void ChoosingAStoreListsEachComputerOnceAndRefreshAddsNewOnesKeepingTargets()
         {
@@ -54,8 +60,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.Tests
         {
             using (var store = new TestStore())
             {
-                store.WriteSed("store/a.sed", "PC1");
-                var project = new Project { PersonalityRoot = store.PathOf("store") };
+                var project = ProjectWithOneMapping(store);
                 string csv = store.WriteText("map.csv", "PC1,OTHER\nPC9,T9\nno comma here\nA,B,C\n,T5\nPC7,bad name\n");
 
                 Tuple<int, int> count = project.ImportCsv(csv);
@@ -84,8 +89,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.Tests
         {
             using (var store = new TestStore())
             {
-                store.WriteSed("store/a.sed", "PC1");
-                var project = new Project { PersonalityRoot = store.PathOf("store") };
+                var project = ProjectWithOneMapping(store);
                 var mapping = project.Mappings.Single();
                 mapping.TargetComputer = "NEW-1";
                 project.Save(store.PathOf("lab.migrateimr"));
@@ -109,8 +113,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.Tests
         {
             using (var store = new TestStore())
             {
-                store.WriteSed("store/a.sed", "PC1");
-                var project = new Project { PersonalityRoot = store.PathOf("store") };
+                var project = ProjectWithOneMapping(store);
                 project.Save(store.PathOf("Lab.migrateimr"));
                 Assert.Equal("Lab - Injection Mapper", project.WindowTitle);
                 project.Mappings.Single().TargetComputer = "NEW1";
