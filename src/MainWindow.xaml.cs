@@ -218,9 +218,25 @@ namespace Ixvelor.Migrate7.InjectionMapper {
                     MessageBoxButton.YesNoCancel, MessageBoxImage.Question, MessageBoxResult.Yes);
 
                 if (result == MessageBoxResult.Yes) {
-                    // If the user chose to save but the save failed, Cancel is returned so the
-                    // caller stops. Otherwise the unsaved changes would be discarded.
-                    return (Save(Project.FilePath) ? result : MessageBoxResult.Cancel);
+                    // A project that has never been saved asks for its file first, as Save does.
+                    var filePath = Project.FilePath;
+                    if (!Project.HasFilePath) {
+                        var dialog = new SaveFileDialog() {
+                            Filter = Properties.Resources.Project_FileTypes,
+                            DefaultExt = Properties.Resources.Project_DefaultExtension,
+                            Title = Properties.Resources.Project_SaveDialogTitle
+                        };
+
+                        if (dialog.ShowDialog(this) != true) {
+                            return MessageBoxResult.Cancel;
+                        }
+                        filePath = dialog.FileName;
+                    }
+
+                    // If the user chose to save but the save failed or the dialog was cancelled,
+                    // Cancel is returned so the caller stops. Otherwise the unsaved changes would
+                    // be discarded.
+                    return (Save(filePath) ? result : MessageBoxResult.Cancel);
                 }
                 return result;
             }

@@ -14,7 +14,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.Commands
         public static RoutedUICommand ImportPersonalityFiles { get { return _importPersonalityFiles; } }
         static RoutedUICommand _importCsv = new RoutedUICommand( Resources.ProjectCommands_ImportCsv, "Import", typeof( ProjectCommands ) );
         public static RoutedUICommand ImportCsv { get { return _importCsv; } }
-        static RoutedUICommand _about = new RoutedUICommand(Resources.ProjectCommands_About, "Import", typeof(ProjectCommands));
+        static RoutedUICommand _about = new RoutedUICommand(Resources.ProjectCommands_About, "About", typeof(ProjectCommands));
         public static RoutedUICommand About { get { return _about; } }
     }
 }

@@ -140,7 +140,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.PersonalityData
         /// </summary>
         private void SaveFile()
         {
-            using (var sedFile = new PersonalityStream(this.FullName, FileMode.OpenOrCreate, FileAccess.Write))
+            using (var sedFile = new PersonalityStream(this.FullName, FileMode.Create, FileAccess.Write))
             {
                 #region Header
                 // The write order must match LoadFile exactly: version, password block, fields,

@@ -30,7 +30,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.Utilities
                     var imageSourceConverter = new ImageSourceConverter();
                     // This pack URI points to a resource in the application assembly. The space is
                     // part of the resource name.
-                    string iconPath = "pack://application:,,/Injection Mapper.ico"; 
+                    string iconPath = "pack://application:,,,/Injection Mapper.ico"; 
                     // Create the ImageSource from the string
                     _productIcon = (ImageSource)imageSourceConverter.ConvertFromString(iconPath);
                 } 
