@@ -125,14 +125,9 @@ namespace Ixvelor.Migrate7.InjectionMapper {
         void OnSave(object sender, ExecutedRoutedEventArgs e) {
             // if the file has not been set, show a save file dialog
             if (!Project.HasFilePath) {
-                var dialog = new SaveFileDialog() {
-                    Filter = Properties.Resources.Project_FileTypes,
-                    DefaultExt = Properties.Resources.Project_DefaultExtension,
-                    Title = Properties.Resources.Project_SaveDialogTitle
-                };
-
-                if (dialog.ShowDialog(this) == true) {
-                    Save(dialog.FileName);
+                var filePath = AskForSaveFilePath();
+                if (filePath != null) {
+                    Save(filePath);
                 }
             }
             else {
@@ -142,15 +137,24 @@ namespace Ixvelor.Migrate7.InjectionMapper {
 
         void OnSaveAs(object sender, ExecutedRoutedEventArgs e) {
             // show a save file dialog
+            var filePath = AskForSaveFilePath();
+            if (filePath != null) {
+                Save(filePath);
+            }
+        }
+
+        /// <summary>
+        /// Shows the save file dialog for a project file
+        /// </summary>
+        /// <returns>The chosen file path, or null if the dialog was cancelled</returns>
+        string AskForSaveFilePath() {
             var dialog = new SaveFileDialog() {
                 Filter = Properties.Resources.Project_FileTypes,
                 DefaultExt = Properties.Resources.Project_DefaultExtension,
                 Title = Properties.Resources.Project_SaveDialogTitle
             };
 
-            if (dialog.ShowDialog(this) == true) {
-                Save(dialog.FileName);
-            }
+            return (dialog.ShowDialog(this) == true) ? dialog.FileName : null;
         }
 
 
@@ -219,18 +223,9 @@ namespace Ixvelor.Migrate7.InjectionMapper {
 
                 if (result == MessageBoxResult.Yes) {
                     // A project that has never been saved asks for its file first, as Save does.
-                    var filePath = Project.FilePath;
-                    if (!Project.HasFilePath) {
-                        var dialog = new SaveFileDialog() {
-                            Filter = Properties.Resources.Project_FileTypes,
-                            DefaultExt = Properties.Resources.Project_DefaultExtension,
-                            Title = Properties.Resources.Project_SaveDialogTitle
-                        };
-
-                        if (dialog.ShowDialog(this) != true) {
-                            return MessageBoxResult.Cancel;
-                        }
-                        filePath = dialog.FileName;
+                    var filePath = Project.HasFilePath ? Project.FilePath : AskForSaveFilePath();
+                    if (filePath == null) {
+                        return MessageBoxResult.Cancel;
                     }
 
                     // If the user chose to save but the save failed or the dialog was cancelled,
