@@ -49,7 +49,7 @@ namespace Ixvelor.Migrate7.InjectionMapper {
             // after use.
             using (System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog()) {
                 dialog.SelectedPath = Project.PersonalityRoot;
-                dialog.Description = Properties.Resources.MainWidow_SelectPersonalityStorePrompt;
+                dialog.Description = Properties.Resources.MainWindow_SelectPersonalityStorePrompt;
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
                     Project.PersonalityRoot = dialog.SelectedPath;
                 }

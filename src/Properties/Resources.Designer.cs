@@ -197,9 +197,9 @@ namespace Ixvelor.Migrate7.InjectionMapper.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select a new personality store root directory. Note: Changing this value will mess up your mapping file references!.
         /// </summary>
-        internal static string MainWidow_SelectPersonalityStorePrompt {
+        internal static string MainWindow_SelectPersonalityStorePrompt {
             get {
-                return ResourceManager.GetString("MainWidow_SelectPersonalityStorePrompt", resourceCulture);
+                return ResourceManager.GetString("MainWindow_SelectPersonalityStorePrompt", resourceCulture);
             }
         }
         
