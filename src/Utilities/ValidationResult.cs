@@ -1,4 +1,3 @@
-using Ixvelor.Migrate7.InjectionMapper.Model;
 namespace Ixvelor.Migrate7.InjectionMapper.Utilities
 {
     /// <summary>

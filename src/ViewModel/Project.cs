@@ -14,7 +14,6 @@ namespace Ixvelor.Migrate7.InjectionMapper.ViewModel
     using Ixvelor.Migrate7.InjectionMapper.Model;
     using Ixvelor.Migrate7.InjectionMapper.PersonalityData;
     using Ixvelor.Migrate7.InjectionMapper.Properties;
-    using DataResources = Ixvelor.Migrate7.InjectionMapper.Properties.Resources;
 
     /// <summary>
     /// Provides a viewmodel for a project. Contains a mapping file and tracks
@@ -31,7 +30,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.ViewModel
         /// <summary>
         /// The placeholder name marks an unsaved project. HasFilePath compares against it.
         /// </summary>
-        private string _filePath = DataResources.Project_UnsavedFileName;
+        private string _filePath = Resources.Project_UnsavedFileName;
         private ObservableCollection<ComputerMapping> _mappings = new ObservableCollection<ComputerMapping>();
         #endregion 
 
@@ -102,7 +101,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.ViewModel
             {
                 // The comparison is ordinal, so only the exact placeholder text counts as having
                 // no path.
-                return (string.CompareOrdinal(FilePath, DataResources.Project_UnsavedFileName) != 0);
+                return (string.CompareOrdinal(FilePath, Resources.Project_UnsavedFileName) != 0);
             }
         }
 
@@ -187,7 +186,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.ViewModel
                     title += "*";
                 }
 
-                return string.Format(CultureInfo.CurrentUICulture, "{0} - {1}", title, DataResources.MainWindow_ApplicationName);
+                return string.Format(CultureInfo.CurrentUICulture, "{0} - {1}", title, Resources.MainWindow_ApplicationName);
             }
         }
 
@@ -307,7 +306,7 @@ namespace Ixvelor.Migrate7.InjectionMapper.ViewModel
             // The model is reset before the view's mappings are cleared, so PersonalityRoot reads
             // back empty when raised.
             _mappingFile.Reset();
-            FilePath = DataResources.Project_UnsavedFileName;
+            FilePath = Resources.Project_UnsavedFileName;
 
             //// Send a fresh list of mappings to the binding
             ReplaceMappings(new ComputerMapping[0]);
